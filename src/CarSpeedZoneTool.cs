@@ -30,7 +30,7 @@ public class CarSpeedZoneTool : MonoBehaviour
                 CarController cc = t.GetComponent<CarController>();
                 if (cc)
                 {
-                    if (ZoneType == SpeedZoneType.Up)
+                    if (ZoneType == SpeedZoneType.Boost)
                     {
                         img.EffectSpeed = 1;
                         cc.SpeedZone(50, 1f);

@@ -7,7 +7,6 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using System;
 using Firebase.Analytics;
-using Stores;
 using System.Net;
 public class GameManager : MonoBehaviour
 {
