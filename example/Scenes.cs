@@ -164,7 +164,9 @@ public static class Scenes
         foreach (var n in new[] { "ui_levelup_level", "ui_levelup_money", "ui_levelup_energy", "ui_levelup_gems" }) Label(n, levelup);
         var thanks = Window("window_thanksad", canvas).transform;
         Label("ui_thanksad_title", thanks); Label("ui_thanksad_caption", thanks);
-        gm.LoadingBar = UI("ui_loading_bar", Window("window_loading", canvas).transform, typeof(Image)).GetComponent<Image>();
+        var loading = Window("window_loading", canvas);
+        gm.LoadingAnimator = loading.AddComponent<Animator>();
+        gm.LoadingBar = UI("ui_loading_bar", loading.transform, typeof(Image)).GetComponent<Image>();
 
         var auto = Window("window_autoinfo", canvas).transform;
         foreach (var n in new[] { "ui_auto_name", "ui_auto_price_money", "ui_auto_price_gem" }) Label(n, auto);
@@ -229,7 +231,6 @@ public static class Scenes
 
         gm.HintAnimator = UI("ui_hint", canvas, typeof(Animator)).GetComponent<Animator>();
         gm.HintText = Label("HintText", gm.HintAnimator.transform);
-        gm.LoadingAnimator = UI("ui_loading", canvas, typeof(Animator)).GetComponent<Animator>();
         gm.ServicesConnectedMessage = UI("ui_services_connected", canvas, typeof(Animator)).GetComponent<Animator>();
         root.GetComponent<Win>().logText = Label("ui_log", canvas);
 
@@ -246,11 +247,12 @@ public static class Scenes
         ui.PurchasedClip = Clip("purchased", 0.7f);
     }
 
-    static GameObject Car(Transform parent, bool race)
+    static GameObject Car()
     {
-        var car = Obj("car", parent, typeof(Rigidbody), typeof(BoxCollider), typeof(CarController), typeof(CarCustomizator), typeof(CarDamage), typeof(WheelTool));
+        var car = Obj("car", null, typeof(Rigidbody), typeof(BoxCollider), typeof(CarController), typeof(CarCustomizator), typeof(CarDamage), typeof(WheelTool));
         car.tag = "Player";
         car.GetComponent<BoxCollider>().size = new Vector3(2, 1.5f, 4);
+        car.GetComponent<Rigidbody>().mass = 1000;
         var cc = car.GetComponent<CarController>();
         cc.RandomColorizer = 0;
         cc.MotorCurve = AnimationCurve.Linear(0, 1, 1, 0.3f);
@@ -291,7 +293,7 @@ public static class Scenes
             var anchor = At(Obj("camera_position_" + id, null), (id % 5) * 2 - 4, 2 + id % 3, -6 - id % 4);
             anchor.transform.LookAt(Vector3.zero);
         }
-        var car = Car(null, false);
+        var car = Car();
         var rotate = UI("ui_garage_rotate", null, typeof(RotateUiControl)).GetComponent<RotateUiControl>();
         var orbit = Obj("garage_orbit", null, typeof(CameraDistanced)).GetComponent<CameraDistanced>();
         orbit.transform.position = new Vector3(0, 1.5f, -6);
@@ -307,7 +309,7 @@ public static class Scenes
     /// <summary>Scene 1, the race: chase camera with the screen effects, the car with its pedals, countdown, sounds, minimap.</summary>
     static void Race()
     {
-        var car = Car(null, true);
+        var car = Car();
         var cc = car.GetComponent<CarController>();
         var cam = At(Obj("Main Camera", null, typeof(Camera), typeof(CarCamera), typeof(ApplyImageShaderTool)), 0, 3, -60);
         cam.tag = "MainCamera";

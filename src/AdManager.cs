@@ -19,6 +19,8 @@ public class AdManager : MonoBehaviour {
 
     public RewardFor rewardFor;
 
+    private bool rewarded;
+
     // Use this for initialization
     public void Awake()
     {
@@ -119,7 +121,9 @@ public class AdManager : MonoBehaviour {
 
     void OnRewarded(object sender, Reward args)
     {
-        // The game is told first, then ads are reloaded.
+        // The game is told first, then ads are reloaded. The close that follows a reward is not a
+        // failure.
+        rewarded = true;
         GameManager.main.OnAdRewarded(true, rewardFor);
         VideoStop(sender, args);
 
@@ -127,7 +131,8 @@ public class AdManager : MonoBehaviour {
 
     void OnRewardedFail(object sender, System.EventArgs args)
     {
-        GameManager.main.OnAdRewarded(false, rewardFor);
+        if (!rewarded) GameManager.main.OnAdRewarded(false, rewardFor);
+        rewarded = false;
         VideoStop(sender, args);
     }
 

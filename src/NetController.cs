@@ -68,6 +68,7 @@ public class NetController : MonoBehaviour, RealTimeMultiplayerListener
 
     public void OnRoomConnected(bool success)
     {
+        in_game = success;
     }
 
     public void OnLeftRoom()

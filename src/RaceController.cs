@@ -484,6 +484,13 @@ public class RaceController : MonoBehaviour
 
     public void SavePath()
     {
+        TrackRecord record = ScriptableObject.CreateInstance<TrackRecord>();
+        record.timer = RaceTime;
+        record.paths = MovementPath.ToArray();
+
+        string folder = System.IO.Path.Combine(Application.dataPath, "Resources", "records", "track" + MapsController.main.current_id);
+        System.IO.Directory.CreateDirectory(folder);
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "record_" + System.DateTime.Now.Ticks + ".json"), JsonUtility.ToJson(record));
     }
 
     public void LoadBots()

@@ -170,7 +170,7 @@ namespace UnityEngine
     /// <summary>Public (and SerializeField) fields to and from JSON; an asset field holds its Resources path.</summary>
     public static class JsonUtility
     {
-        public static string ToJson(object obj) => JsonSerializer.Serialize(ToTree(obj));
+        public static string ToJson(object obj) => JsonSerializer.Serialize(Fields(obj.GetType()).ToDictionary(f => f.Name, f => ToTree(f.GetValue(obj))));
 
         public static void FromJsonOverwrite(string json, object target)
         {
