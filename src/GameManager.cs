@@ -824,15 +824,15 @@ public class GameManager : MonoBehaviour
     {
         debug_show = false;
         Win.HideAll();
-        Win.FillText("ui_finish_money", money.ToString());
-        Win.FillText("ui_finish_energy", energy.ToString());
-        Win.FillText("ui_finish_gem", gems.ToString());
-        Win.FillText("ui_finish_place", result);
-
         ui_finish_money_place.SetActive(money > 0);
         ui_finish_gems_place.SetActive(gems > 0);
         ui_finish_energy_place.SetActive(energy > 0);
         ui_finish_stars.SetActive(stars >= 0);
+
+        Win.FillText("ui_finish_money", money.ToString());
+        Win.FillText("ui_finish_energy", energy.ToString());
+        Win.FillText("ui_finish_gem", gems.ToString());
+        Win.FillText("ui_finish_place", result);
 
         for (int i = 1; i <= 3; i++)
         {

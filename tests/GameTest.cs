@@ -16,6 +16,11 @@ public abstract class GameTest : IDisposable
     {
         CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("en-US");
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + CountersPort);
+        ClearRecords();
+    }
+
+    protected static void ClearRecords()
+    {
         string records = Path.Combine(Application.dataPath, "Resources", "records");
         if (Directory.Exists(records)) Directory.Delete(records, true);
     }
