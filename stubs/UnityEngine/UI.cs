@@ -53,7 +53,7 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable
     {
-        public int value;
+        public int value { get; set; }
     }
 
     public class Slider : Selectable
