@@ -33,9 +33,8 @@ public class OnlineTests : GameTest
     {
         using var server = new CountersServer(CountersPort);
         Saved(("level", 1));
-        Start(60);
-        Thread.Sleep(800);
-        Host.Frames(260);
+        Start(1);
+        for (int i = 0; i < 600 && Text("ui_online_counter") == string.Empty; i++) { Host.Frames(1); Thread.Sleep(2); }
         Assert.Equal("1 <size=20>ONLINE</size>", Text("ui_online_counter"));
         Assert.Equal(1f, GameObject.Find("ui_online_panel").GetComponent<CanvasGroup>().alpha);
     }
