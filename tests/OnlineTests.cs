@@ -22,6 +22,8 @@ public class OnlineTests : GameTest
         var body = CarController.main.GetComponent<Rigidbody>();
         body.velocity = new Vector3(10, 0, 0);
         Host.Frames(320);
+        Assert.NotEqual(string.Empty, Text("ui_drift_value"));
+        Assert.True(CarController.main.DriftParticles.All(p => p.isPlaying) && CarController.main.DriftingSound.volume > 0);
         body.velocity = Vector3.zero;
         Host.Frames(2);
         Assert.Contains("YOUR_ACHIEVEMENT_ID_RACE_DRIFTING", PlayGamesPlatform.Instance.Unlocked);

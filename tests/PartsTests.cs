@@ -44,6 +44,7 @@ public class PartsTests : GameTest
         car.GetComponent<Rigidbody>().velocity = car.transform.forward * car.MaxVelocity;
         Host.Frames(100);
         Assert.Equal(72f, cam.fieldOfView, 1);
+        Assert.Equal(Mathf.Round(car.MaxVelocity * 3.6f).ToString(), Text("ui_speed"));
         Assert.InRange(Vector3.Distance(cam.transform.position, car.transform.position), 1f, 20f);
 
         var minimap = Object.FindObjectOfType<MiniMapCamera>();
@@ -182,9 +183,10 @@ public class PartsTests : GameTest
     public void SmallPartsHitSoundsWheelsSpinNamesLogFpsBatteryAndDebugWindows()
     {
         Saved(("level", 1));
+        Scenes.Start(SaveFile);
         SystemInfo.batteryLevel = 0.5f;
         SystemInfo.batteryStatus = BatteryStatus.NotCharging;
-        Start(62);
+        Host.Frames(62);
         Assert.Equal("50", Text("ui_fps"));
         Assert.Equal("50%", Text("ui_battery"));
 

@@ -86,7 +86,7 @@ public class RaceTests : GameTest
     [Fact]
     public void CountdownGivesControlThenKeysPedalsJumpAndRespawnDriveTheCar()
     {
-        Saved(("level", 1));
+        Saved(("level", 1), ("car_selected", "VING 2004"), ("VING 2004_buy", 1));
         Start();
         Do("GameManager.PlayOffline");
         Host.Frames(1);
@@ -105,6 +105,7 @@ public class RaceTests : GameTest
         Assert.True(Car.ForceWheels.All(w => w.motorTorque > 0));
         Assert.True(Car.ControlWheels.All(w => w.steerAngle == -Car.SteerAngle));
         Assert.True(Car.BrakeWheels.All(w => w.brakeTorque == Car.Brake));
+        Assert.Equal(1f, Object.FindObjectOfType<CarCustomizator>().Custom.GetChild(0).GetChild(0).GetComponent<MeshRenderer>().material.GetFloat("_StopLight"));
         Do("key W up"); Do("key A up"); Do("key Space up");
 
         Do("touch ui_pedal_brake down");

@@ -20,8 +20,10 @@ public class StartTests : GameTest
         Assert.Equal(System.Environment.UserName.ToUpper(), Text("ui_player_username"));
         Assert.All(GameManager.main.OnlineButtons, b => Assert.True(b.interactable));
 
+        Saved(("exp", 35));
         Start();
         Assert.False(Shown("window_welcome"));
+        Assert.Equal(0.5f, GameManager.main.uiLevelExp.fillAmount);
     }
 
     [Fact]
