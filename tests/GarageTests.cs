@@ -14,6 +14,7 @@ public class GarageTests : GameTest
     public void GarageBrowsesBuysSelectsAndRestoresTheSelectedCar()
     {
         Start();
+        Assert.False(GarageController.main.PlayButton.interactable || GarageController.main.TunungButton.interactable);
         Do("GameManager.OpenGarage");
         Assert.True(Shown("window_autoinfo"));
         Assert.Equal(("VING 2004", "3000", "0"), (Text("ui_auto_name"), Text("ui_auto_price_money"), Text("ui_auto_price_gem")));
