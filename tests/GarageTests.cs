@@ -86,7 +86,7 @@ public class GarageTests : GameTest
 
         Do("TuningController.OpenTuning");
         Host.Frames(1);
-        Assert.False(Items.GetChild(2).Find("prices").gameObject.isActive);
+        Assert.False(Items.GetChild(2).Find("prices").gameObject.activeSelf);
         Do("click ui_tuning_container 3");
         Assert.Equal(new Color(0.1f, 0.2f, 0.85f), Car.BaseColor);
         Do("TuningController.CloseTuning");

@@ -118,10 +118,10 @@ public class PartsTests : GameTest
         Assert.True(Vector3.Distance(new Vector3(0.8f, 0, 0), player2D.transform.position) < 1e-3f);
 
         var floating = Stick<FloatingJoystick>(JoystickMode.AllAxis);
-        Assert.False(floating.background.gameObject.isActive);
+        Assert.False(floating.background.gameObject.activeSelf);
         player3D.joystick = floating;
         Drag(floating, 0, 150);
-        Assert.True(floating.background.gameObject.isActive);
+        Assert.True(floating.background.gameObject.activeSelf);
         Assert.Equal((0f, 1f), (floating.Horizontal, floating.Vertical));
         Host.Frames(10);
         Assert.True(Vector3.Distance(new Vector3(0, 0, 1.6f), player3D.transform.position) < 1e-3f);

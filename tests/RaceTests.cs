@@ -67,7 +67,7 @@ public class RaceTests : GameTest
         Host.Frames(1);
         Assert.True(Shown("window_maps"));
         var items = GameObject.Find("ui_maps_container").transform;
-        Assert.Equal(new[] { false, true, true }, Enumerable.Range(0, 3).Select(i => items.GetChild(i).Find("block").gameObject.isActive));
+        Assert.Equal(new[] { false, true, true }, Enumerable.Range(0, 3).Select(i => items.GetChild(i).Find("block").gameObject.activeSelf));
         Assert.Equal("- - - -", items.GetChild(0).Find("subtitle").GetComponent<Text>().text);
         Do("MapsController.CloseMapSelector");
         Assert.True(Shown("window_menu"));
@@ -162,7 +162,7 @@ public class RaceTests : GameTest
         Assert.Equal(("2100", "1"), (Text("ui_finish_money"), Text("ui_finish_energy")));
         Assert.Equal(3, PlayerPrefs.GetInt("level_1_stars"));
         Assert.Equal(1, PlayerPrefs.GetInt("completed_level"));
-        Assert.False(GameObject.Find("ui_maps_container").transform.GetChild(1).Find("block").gameObject.isActive);
+        Assert.False(GameObject.Find("ui_maps_container").transform.GetChild(1).Find("block").gameObject.activeSelf);
         Assert.Contains("ACHIEVEMENT_ID_LAP_2", string.Join(",", PlayGamesPlatform.Instance.Unlocked));
     }
 
@@ -273,7 +273,7 @@ public class RaceTests : GameTest
         Assert.Equal("2", Text("ui_finish_energy"));
         race.OnRaceEnd(0, race.TargetTime + 70);
         Assert.Equal("900", Text("ui_finish_money"));
-        Assert.False(GameManager.main.ui_finish_energy_place.isActive);
+        Assert.False(GameManager.main.ui_finish_energy_place.activeSelf);
     }
 
     [Fact]

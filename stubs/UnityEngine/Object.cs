@@ -45,7 +45,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf = true, asset, kept;
+        internal bool active = true, asset, kept;
         public string tag = "Untagged";
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
@@ -61,20 +61,18 @@ namespace UnityEngine
             foreach (Type t in types) if (t != typeof(RectTransform)) AddComponent(t);
         }
 
-        public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isActive => activeSelf;
+        public bool activeSelf => active;
+        public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
-            activeSelf = value;
+            active = value;
             if (value) Engine.AwakeTree(this);
         }
 
         public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault(c => !((Component)(object)c).destroyed);
         public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
         public T[] GetComponents<T>() where T : class => components.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() where T : class =>
-            GetComponent<T>() ?? transform.children.Select(c => c.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type t)
@@ -98,15 +96,12 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-        public T[] GetComponents<T>() where T : class => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
         internal Component CloneRaw() => (Component)MemberwiseClone();
     }
 
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -171,10 +166,8 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -183,7 +176,6 @@ namespace UnityEngine
             return new Vector3(l.x / s.x, l.y / s.y, l.z / s.z);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Vector3 target) => LookAt(target, Vector3.up);

@@ -71,7 +71,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width = 1280, height = 720;
+        public static int width = 1280;
     }
 
     public static class PlayerPrefs
@@ -115,7 +115,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
         internal static void Reset() { values.Clear(); file = null; }
     }
 
@@ -227,7 +226,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English, Russian, Belarusian, Ukrainian, German, French, Spanish, Unknown }
+    public enum SystemLanguage { English, Russian, Belarusian, Ukrainian, Unknown }
 
     public static class Application
     {
@@ -245,9 +244,6 @@ namespace UnityEngine
                     case "ru": return SystemLanguage.Russian;
                     case "be": return SystemLanguage.Belarusian;
                     case "uk": return SystemLanguage.Ukrainian;
-                    case "de": return SystemLanguage.German;
-                    case "fr": return SystemLanguage.French;
-                    case "es": return SystemLanguage.Spanish;
                     case "en": return SystemLanguage.English;
                     default: return SystemLanguage.Unknown;
                 }
