@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Globalization;
 using System.IO;
 using System.Net;
@@ -42,6 +43,17 @@ public abstract class GameTest : IDisposable
     {
         Scenes.Start(SaveFile);
         Host.Frames(frames);
+    }
+
+    /// <summary>A new save with a bought car, then track's race up to the end of its countdown.</summary>
+    protected void StartRace(int track = 1, params (string, object)[] saved)
+    {
+        Saved(saved.Concat(new (string, object)[] { ("car_selected", "VING 2004"), ("VING 2004_buy", 1) }).Prepend(("level", 1)).ToArray());
+        Start();
+        Do("GameManager.PlayOffline");
+        Host.Frames(1);
+        Do("click ui_maps_container " + (track - 1));
+        Host.Frames(260);
     }
 
     protected static string Do(string line) => Host.Do(line);

@@ -9,16 +9,11 @@ public class OnlineTests : GameTest
     [Fact]
     public void PlayGamesScreensOpenAndDriftingUnlocksItsAchievements()
     {
-        Saved(("level", 1), ("car_selected", "VING 2004"), ("VING 2004_buy", 1));
-        Start();
+        StartRace();
         Do("GameManager.OpenLeaderboard");
         Do("GameManager.OpenAchievements");
         Assert.Equal(new[] { "leaderboard", "achievements" }, PlayGamesPlatform.Instance.ScreensShown);
 
-        Do("GameManager.PlayOffline");
-        Host.Frames(1);
-        Do("click ui_maps_container 0");
-        Host.Frames(260);
         var body = CarController.main.GetComponent<Rigidbody>();
         body.velocity = new Vector3(10, 0, 0);
         Host.Frames(320);

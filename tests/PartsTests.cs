@@ -9,16 +9,6 @@ public class PartsTests : GameTest
 {
     static Vector3 Anchor(int id) => GameObject.Find("camera_position_" + id).transform.position;
 
-    void StartRace()
-    {
-        Saved(("level", 1), ("car_selected", "VING 2004"), ("VING 2004_buy", 1));
-        Start();
-        Do("GameManager.PlayOffline");
-        Host.Frames(1);
-        Do("click ui_maps_container 0");
-        Host.Frames(260);
-    }
-
     [Fact]
     public void MenuCameraGlidesToEachScreensAnchor()
     {

@@ -11,16 +11,6 @@ public class RaceTests : GameTest
 {
     static CarController Car => CarController.main;
 
-    void StartRace(int track = 1, params (string, object)[] saved)
-    {
-        Saved(saved.Concat(new (string, object)[] { ("car_selected", "VING 2004"), ("VING 2004_buy", 1) }).Prepend(("level", 1)).ToArray());
-        Start();
-        Do("GameManager.PlayOffline");
-        Host.Frames(1);
-        Do("click ui_maps_container " + (track - 1));
-        Host.Frames(260);
-    }
-
     static void Drive(params int[] checkpoints)
     {
         foreach (int i in checkpoints)

@@ -16,19 +16,20 @@ namespace UnityEngine
         public float mass = 1f, maxAngularVelocity = 7f;
         public bool isKinematic;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            bool massed = mode == ForceMode.Force || mode == ForceMode.Impulse;
-            bool stepped = mode == ForceMode.Force || mode == ForceMode.Acceleration;
-            velocity += force / (massed ? mass : 1f) * (stepped ? Time.fixedDeltaTime : 1f);
-        }
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += Change(force, mode);
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
+            angularVelocity += Change(torque, mode);
+            if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
+        }
+
+        /// <summary>Force and Impulse divide by mass; Force and Acceleration act over one fixed step.</summary>
+        Vector3 Change(Vector3 amount, ForceMode mode)
+        {
             bool massed = mode == ForceMode.Force || mode == ForceMode.Impulse;
             bool stepped = mode == ForceMode.Force || mode == ForceMode.Acceleration;
-            angularVelocity += torque / (massed ? mass : 1f) * (stepped ? Time.fixedDeltaTime : 1f);
-            if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
+            return amount / (massed ? mass : 1f) * (stepped ? Time.fixedDeltaTime : 1f);
         }
 
         public void MovePosition(Vector3 position) => transform.position = position;
