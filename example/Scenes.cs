@@ -39,7 +39,13 @@ public static class Scenes
     static GameObject UI(string name, Transform parent, params Type[] types) => Obj(name, parent, types.Prepend(typeof(RectTransform)).ToArray());
     static GameObject At(GameObject g, float x, float y, float z) { g.transform.localPosition = new Vector3(x, y, z); return g; }
     static Text Label(string name, Transform parent, string text = "") { var t = UI(name, parent, typeof(Text)).GetComponent<Text>(); t.text = text; return t; }
-    static Button Btn(string name, Transform parent) => UI(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
+    /// <summary>A button, joined to the method it stands for as the scene's inspector joins it.</summary>
+    static Button Btn(string name, Transform parent, UnityEngine.Events.UnityAction click = null)
+    {
+        var b = UI(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
+        if (click != null) b.onClick.AddListener(click);
+        return b;
+    }
     static AudioClip Clip(string name, float length) => new AudioClip { name = name, length = length };
 
     static GameObject Group(string name, Transform parent, bool window, bool shown)
@@ -136,13 +142,14 @@ public static class Scenes
         Window("window_title", canvas);
         var menu = Window("window_menu", canvas).transform;
         var buttons = Group("ui_buttons_main", menu, false, true).transform;
-        var play = Btn("ui_button_play", buttons);
+        var play = Btn("ui_button_play", buttons, gm.gpAuth);
         Label("text", play.transform, "PLAY");
         var garage = root.GetComponent<GarageController>();
-        garage.PlayButton = Btn("ui_button_race", buttons);
-        garage.TunungButton = Btn("ui_button_tuning", buttons);
+        var tuning = root.GetComponent<TuningController>();
+        garage.PlayButton = Btn("ui_button_race", buttons, gm.OpenRaceModeSelector);
+        garage.TunungButton = Btn("ui_button_tuning", buttons, tuning.OpenTuning);
         Btn("ui_button_garage", buttons);
-        gm.OnlineButtons = new[] { Btn("ui_button_leaderboard", buttons), Btn("ui_button_achievements", buttons) };
+        gm.OnlineButtons = new[] { Btn("ui_button_leaderboard", buttons, gm.OpenLeaderboard), Btn("ui_button_achievements", buttons, gm.OpenAchievements) };
         foreach (var b in gm.OnlineButtons) b.interactable = false;
         Group("ui_open_car_selector", menu, false, true);
         Label("ui_player_username", menu, "PLAYER");
@@ -171,23 +178,22 @@ public static class Scenes
         var auto = Window("window_autoinfo", canvas).transform;
         foreach (var n in new[] { "ui_auto_name", "ui_auto_price_money", "ui_auto_price_gem" }) Label(n, auto);
         foreach (var n in new[] { "ui_auto_param_speed", "ui_auto_param_engine", "ui_auto_param_control" }) UI(n, auto, typeof(Image));
-        garage.BuyCarButton = Btn("ui_auto_buy", auto);
+        garage.BuyCarButton = Btn("ui_auto_buy", auto, garage.BuyCar);
         garage.BuyButton = garage.BuyCarButton.gameObject;
-        garage.UseButton = Btn("ui_auto_use", auto).gameObject;
+        garage.UseButton = Btn("ui_auto_use", auto, garage.SelectCar).gameObject;
         garage.TryButton = Btn("ui_auto_try", auto).gameObject;
         garage.SaleObject = UI("ui_auto_sale", auto);
         garage.SaleText = Label("ui_auto_sale_text", garage.SaleObject.transform);
 
-        var tuning = root.GetComponent<TuningController>();
         var tun = Window("window_tuning", canvas).transform;
         tuning.ActiveTab = Color.yellow; tuning.NotActiveTab = Color.white; tuning.SelectedItem = Color.cyan;
         tuning.TabsImages = Enumerable.Range(0, 3).Select(i => Btn("ui_tuning_tab" + i, tun).GetComponent<Image>()).ToArray();
         tuning.Container = UI("ui_tuning_container", tun).transform;
         tuning.ColorItem = colorItem;
         tuning.CustomItem = customItem;
-        tuning.ButtonLeft = Btn("ui_tuning_left", tun);
-        tuning.ButtonRight = Btn("ui_tuning_right", tun);
-        tuning.ButtonBuyObject = Btn("ui_tuning_buy", tun);
+        tuning.ButtonLeft = Btn("ui_tuning_left", tun, tuning.OffsetPrev);
+        tuning.ButtonRight = Btn("ui_tuning_right", tun, tuning.OffsetNext);
+        tuning.ButtonBuyObject = Btn("ui_tuning_buy", tun, tuning.BuyObjects);
         tuning.MoneyCostText = Label("ui_tuning_money_cost", tun);
         tuning.CostMoney = UI("ui_tuning_cost_money", tun); tuning.CostMoneyValue = Label("ui_tuning_cost_money_value", tuning.CostMoney.transform);
         tuning.CostGems = UI("ui_tuning_cost_gems", tun); tuning.CostGemsValue = Label("ui_tuning_cost_gems_value", tuning.CostGems.transform);
@@ -221,7 +227,7 @@ public static class Scenes
         gm.ui_finish_energy_place = UI("ui_finish_energy_place", finish); Label("ui_finish_energy", gm.ui_finish_energy_place.transform);
 
         var mini = Group("ui_game_minimenu", Window("window_minimenu", canvas).transform, false, false).transform;
-        gm.uiButtonMiniRestart = Btn("ui_minimenu_restart", mini);
+        gm.uiButtonMiniRestart = Btn("ui_minimenu_restart", mini, gm.RestartRace);
         Label("ui_mini_money", mini); Label("ui_mini_energy", mini);
 
         var hud = UI("ui_race_hud", canvas).transform;

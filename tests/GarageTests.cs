@@ -14,20 +14,22 @@ public class GarageTests : GameTest
     public void GarageBrowsesBuysSelectsAndRestoresTheSelectedCar()
     {
         Start();
-        Assert.False(GarageController.main.PlayButton.interactable || GarageController.main.TunungButton.interactable);
+        Assert.Equal("ui_button_tuning is off", Do("click ui_button_tuning"));
+        Assert.False(GarageController.main.PlayButton.interactable);
         Do("GameManager.OpenGarage");
         Assert.True(Shown("window_autoinfo"));
         Assert.Equal(("VING 2004", "3000", "0"), (Text("ui_auto_name"), Text("ui_auto_price_money"), Text("ui_auto_price_gem")));
         Assert.Equal(0.3f, GameObject.Find("ui_auto_param_speed").GetComponent<Image>().fillAmount);
         Do("GameManager.GaragePrev");
         Assert.Equal("HYPER", Text("ui_auto_name"));
-        Assert.False(GarageController.main.BuyCarButton.interactable);
+        Assert.Equal("ui_auto_buy is off", Do("click ui_auto_buy"));
+        Assert.Equal("10000", Text("ui_money_count"));
         Do("GameManager.GarageNext");
         Do("GameManager.GarageNext");
         Assert.Equal("PITTINY", Text("ui_auto_name"));
         Do("GameManager.GaragePrev");
 
-        Do("GarageController.BuyCar");
+        Do("click ui_auto_buy");
         Assert.Equal("7000", Text("ui_money_count"));
         Assert.Equal("VING 2004", PlayerPrefs.GetString("car_selected"));
         Assert.Equal(1, PlayerPrefs.GetInt("VING 2004_buy"));
@@ -36,10 +38,10 @@ public class GarageTests : GameTest
         Assert.Contains("ACHIEVEMENT_ID_CAR_01", PlayGamesPlatform.Instance.Unlocked);
 
         Do("GameManager.GarageNext");
-        Do("GarageController.BuyCar");
+        Do("click ui_auto_buy");
         Assert.Equal(("1000", "3"), (Text("ui_money_count"), Text("ui_gem_count")));
         Do("GameManager.GaragePrev");
-        Do("GarageController.SelectCar");
+        Do("click ui_auto_use");
         Assert.Equal("VING 2004", PlayerPrefs.GetString("car_selected"));
 
         Do("GameManager.GarageNext");
@@ -56,14 +58,15 @@ public class GarageTests : GameTest
     {
         Saved(("car_selected", "VING 2004"), ("VING 2004_buy", 1), ("level", 1));
         Start();
-        Do("TuningController.OpenTuning");
+        Do("click ui_button_tuning");
         Host.Frames(1);
         Assert.True(Shown("window_tuning"));
+        Assert.Equal("ui_tuning_buy is off", Do("click ui_tuning_buy"));
         Assert.Equal(7, Items.childCount);
-        Do("TuningController.OffsetNext");
+        Do("click ui_tuning_right");
         Host.Frames(1);
         Assert.Equal(3, Items.childCount);
-        Do("TuningController.OffsetPrev");
+        Do("click ui_tuning_left");
         Host.Frames(1);
         Assert.Equal(7, Items.childCount);
 
@@ -76,7 +79,7 @@ public class GarageTests : GameTest
         Do("click ui_tuning_container 3");
         Assert.Equal(("3", "4"), (Text("ui_tuning_cost_gems_value"), Text("ui_tuning_cost_energy_value")));
 
-        Do("TuningController.BuyObjects");
+        Do("click ui_tuning_buy");
         Assert.Equal(("9200", "1", "16"), (Text("ui_money_count"), Text("ui_gem_count"), Text("ui_energy_count")));
         Assert.Equal(1, PlayerPrefs.GetInt("VING 2004_spoiler_3"));
         Assert.Equal(3, PlayerPrefs.GetInt("spoiler_VING 2004_selected"));
@@ -84,7 +87,7 @@ public class GarageTests : GameTest
         Assert.False(TuningController.main.ButtonBuyObject.interactable);
         Do("TuningController.CloseTuning");
 
-        Do("TuningController.OpenTuning");
+        Do("click ui_button_tuning");
         Host.Frames(1);
         Assert.False(Items.GetChild(2).Find("prices").gameObject.activeSelf);
         Do("click ui_tuning_container 3");
@@ -115,7 +118,7 @@ public class GarageTests : GameTest
     {
         Saved(("car_selected", "VING 2004"), ("VING 2004_buy", 1), ("VING 2004_color_03_red", 1), ("VING 2004_spoiler_2", 1), ("gems", 2), ("level", 1));
         Start();
-        Do("TuningController.OpenTuning");
+        Do("click ui_button_tuning");
         Host.Frames(1);
         Do("click ui_tuning_container 2");
         Assert.Equal("-", Text("ui_tuning_cost_money_value"));

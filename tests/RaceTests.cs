@@ -171,7 +171,7 @@ public class RaceTests : GameTest
 
         Drive(0, 1);
         Do("GameManager.RaceMiniMenuToggle");
-        Do("GameManager.RestartRace");
+        Do("click ui_minimenu_restart");
         Assert.Equal(("18", 1, 0), (Text("ui_energy_count"), RaceController.main.Lap, RaceController.main.Trigger));
         Assert.Equal(0f, RaceController.main.GetRaceTime);
         Assert.False(Car.Control);
