@@ -138,6 +138,12 @@ public class MenuTests : GameTest
         GameManager.main.HintShow("later");
         Host.Frames(700);
         Assert.Equal("later", Text("HintText"));
+
+        Do("quit");
+        Start();
+        Do("GameManager.OnCarFly");
+        Host.Frames(700);
+        Assert.DoesNotContain("Try rotate device", Text("HintText"));
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the game engine's plain parts: no renderer, no sound device. Cameras, canvases,
 // animators, audio, materials, particles, sprites and textures store their values; nothing is
-// drawn or heard.
+// drawn or heard; a clip that starts playing prints its name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +51,13 @@ namespace UnityEngine
         /// <summary>A clip plays for its length (unscaled time) unless it loops or is stopped.</summary>
         public bool isPlaying => playing && (loop || clip == null || clip.length <= 0 || Time.unscaledTime - startedAt < clip.length);
 
-        public void Play() { playing = true; startedAt = Time.unscaledTime; }
+        /// <summary>Starts the clip and prints its name, so the example shows what plays.</summary>
+        public void Play()
+        {
+            playing = true;
+            startedAt = Time.unscaledTime;
+            if (clip != null) Console.WriteLine("[audio] " + clip.name);
+        }
         public void Stop() => playing = false;
     }
 

@@ -259,6 +259,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Console.WriteLine("[quit]");
+            PlayerPrefs.Save();
             Engine.QuitRequested = true;
         }
 
