@@ -312,6 +312,24 @@ public static class Scenes
         turntable.RelativeTo = Space.World;
     }
 
+    /// <summary>The `joysticks` command: the two on-screen joysticks and their example players, in the loaded scene.</summary>
+    public static void Joysticks() => Engine.Build(() =>
+    {
+        Obj("player2d", null, typeof(Player2DExample)).GetComponent<Player2DExample>().joystick = Stick<FixedJoystick>("joystick_fixed");
+        Obj("player3d", null, typeof(Player3DExample)).GetComponent<Player3DExample>().joystick = Stick<FloatingJoystick>("joystick_floating");
+    });
+
+    static T Stick<T>(string name) where T : Joystick
+    {
+        var stick = UI(name, null, typeof(T)).GetComponent<T>();
+        stick.joystickMode = JoystickMode.AllAxis;
+        stick.background = UI("background", stick.transform).transform as RectTransform;
+        stick.background.sizeDelta = new Vector2(200, 200);
+        stick.background.position = new Vector3(300, 300, 0);
+        stick.handle = UI("handle", stick.background).transform as RectTransform;
+        return stick;
+    }
+
     /// <summary>Scene 1, the race: chase camera with the screen effects, the car with its pedals, countdown, sounds, minimap.</summary>
     static void Race()
     {

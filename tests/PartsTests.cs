@@ -1,7 +1,6 @@
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -67,55 +66,33 @@ public class PartsTests : GameTest
         Assert.Equal(0f, orbit.rotate.RotationSpeed, 2);
     }
 
-    static T Stick<T>(JoystickMode mode) where T : Joystick
-    {
-        T stick = null;
-        Engine.Build(() =>
-        {
-            stick = new GameObject("joystick", typeof(RectTransform), typeof(T)).GetComponent<T>();
-            stick.background = new GameObject("background", typeof(RectTransform)).transform as RectTransform;
-            stick.background.sizeDelta = new Vector2(200, 200);
-            stick.background.position = new Vector3(300, 300, 0);
-            stick.handle = new GameObject("handle", typeof(RectTransform)).transform as RectTransform;
-            stick.joystickMode = mode;
-        });
-        Host.Frames(1);
-        return stick;
-    }
+    static T Stick<T>(string name) where T : Joystick => GameObject.Find(name).GetComponent<T>();
 
-    static void Drag(Joystick stick, float x, float y)
+    static void Drag(string name, float x, float y)
     {
-        stick.OnPointerDown(new PointerEventData { position = new Vector2(300, 300) });
-        stick.OnDrag(new PointerEventData { position = new Vector2(300 + x, 300 + y) });
+        Do("touch " + name + " down 300 300");
+        Do("touch " + name + " drag " + (300 + x) + " " + (300 + y));
     }
 
     [Fact]
     public void JoysticksTurnDragsIntoAxesThatMoveThePlayers()
     {
         Start(1);
-        var fixedStick = Stick<FixedJoystick>(JoystickMode.AllAxis);
-        Player2DExample player2D = null;
-        Player3DExample player3D = null;
-        Engine.Build(() =>
-        {
-            player2D = new GameObject("player2d", typeof(Player2DExample)).GetComponent<Player2DExample>();
-            player3D = new GameObject("player3d", typeof(Player3DExample)).GetComponent<Player3DExample>();
-        });
-        player2D.joystick = fixedStick;
-        Drag(fixedStick, 50, 0);
+        Do("joysticks");
+        var fixedStick = Stick<FixedJoystick>("joystick_fixed");
+        Drag("joystick_fixed", 50, 0);
         Assert.Equal((0.5f, 0f), (fixedStick.Horizontal, fixedStick.Vertical));
         Host.Frames(10);
-        Assert.True(Vector3.Distance(new Vector3(0.8f, 0, 0), player2D.transform.position) < 1e-3f);
+        Assert.Equal("player2d: (0.80, 0.00, 0.00)", Do("where player2d"));
 
-        var floating = Stick<FloatingJoystick>(JoystickMode.AllAxis);
+        var floating = Stick<FloatingJoystick>("joystick_floating");
         Assert.False(floating.background.gameObject.activeSelf);
-        player3D.joystick = floating;
-        Drag(floating, 0, 150);
+        Drag("joystick_floating", 0, 150);
         Assert.True(floating.background.gameObject.activeSelf);
         Assert.Equal((0f, 1f), (floating.Horizontal, floating.Vertical));
         Host.Frames(10);
-        Assert.True(Vector3.Distance(new Vector3(0, 0, 1.6f), player3D.transform.position) < 1e-3f);
-        floating.OnPointerUp(new PointerEventData());
+        Assert.Equal("player3d: (0.00, 0.00, 1.60)", Do("where player3d"));
+        Do("touch joystick_floating up");
         Assert.Equal(0f, floating.Vertical);
     }
 
@@ -123,15 +100,17 @@ public class PartsTests : GameTest
     public void JoystickClampsToLengthOneAndItsModeKeepsOneAxis()
     {
         Start(1);
-        var all = Stick<FixedJoystick>(JoystickMode.AllAxis);
-        Drag(all, 300, 400);
+        Do("joysticks");
+        var all = Stick<FixedJoystick>("joystick_fixed");
+        Drag("joystick_fixed", 300, 400);
         Assert.Equal(1f, new Vector2(all.Horizontal, all.Vertical).magnitude, 3);
-        var horizontal = Stick<FloatingJoystick>(JoystickMode.Horizontal);
-        Drag(horizontal, 30, 40);
+        var horizontal = Stick<FloatingJoystick>("joystick_floating");
+        horizontal.joystickMode = JoystickMode.Horizontal;
+        Drag("joystick_floating", 30, 40);
         Assert.Equal((0.3f, 0f), (horizontal.Horizontal, horizontal.Vertical));
-        var vertical = Stick<FixedJoystick>(JoystickMode.Vertical);
-        Drag(vertical, 30, 40);
-        Assert.Equal((0f, 0.4f), (vertical.Horizontal, vertical.Vertical));
+        all.joystickMode = JoystickMode.Vertical;
+        Drag("joystick_fixed", 30, 40);
+        Assert.Equal((0f, 0.4f), (all.Horizontal, all.Vertical));
     }
 
     [Fact]
