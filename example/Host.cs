@@ -47,7 +47,7 @@ public static class Host
             case "on": return Call(Need(a[1]), a[2], a.Skip(3).ToArray());
             case "touch": return Touch(a[1], a[2], a.Length > 4 ? new Vector2(Num(a[3]), Num(a[4])) : (Vector2)Input.mousePosition);
             case "place": Need(a[1]).transform.position = Need(a[2]).transform.position; return string.Empty;
-            case "where": return a[1] + ": " + Need(a[1]).transform.position;
+            case "where": var name = string.Join(' ', a.Skip(1)); return name + ": " + Need(name).transform.position;
             case "joysticks": Scenes.Joysticks(); Frames(1); return string.Empty;
             case "quit": Application.Quit(); return string.Empty;
             default: return a[0].Contains('.') ? Call(null, a[0], a.Skip(1).ToArray()) : "unknown command: " + a[0];
