@@ -40,16 +40,16 @@ public class AdManager : MonoBehaviour {
 
         AdmobVideo = new InterstitialAd("ADMOB_INTERSTITIAL_UNIT_ID_PLACEHOLDER");
 
-        // Closing, leaving the app or failing to load all call Load, which re-requests both the
-        // interstitial and the rewarded ad.
+        // Closing or leaving the app call Load, which re-requests both the interstitial and the
+        // rewarded ad; a failed load re-requests only the ad that failed.
         AdmobVideo.OnAdClosed += VideoStop;
         AdmobVideo.OnAdLeavingApplication += VideoStop;
-        AdmobVideo.OnAdFailedToLoad += VideoStop;
+        AdmobVideo.OnAdFailedToLoad += VideoFailed;
 
 
         AdmobRewardVideo = RewardBasedVideoAd.Instance;
 
-        AdmobRewardVideo.OnAdFailedToLoad += VideoStop;
+        AdmobRewardVideo.OnAdFailedToLoad += RewardFailed;
         AdmobRewardVideo.OnAdClosed += OnRewardedFail;
         AdmobRewardVideo.OnAdLeavingApplication += OnRewardedFail;
         AdmobRewardVideo.OnAdRewarded += OnRewarded;
@@ -119,6 +119,16 @@ public class AdManager : MonoBehaviour {
         Load();
     }
 
+    void VideoFailed(object sender, AdFailedToLoadEventArgs args)
+    {
+        AdmobVideo.LoadAd(new AdRequest.Builder().Build());
+    }
+
+    void RewardFailed(object sender, AdFailedToLoadEventArgs args)
+    {
+        AdmobRewardVideo.LoadAd(new AdRequest.Builder().Build(), "ADMOB_REWARDED_UNIT_ID_PLACEHOLDER");
+    }
+
     void OnRewarded(object sender, Reward args)
     {
         // The game is told first, then ads are reloaded. The close that follows a reward is not a
@@ -142,6 +152,16 @@ public class AdManager : MonoBehaviour {
     }
 
 
+
+    // The rewarded ad is shared, so a destroyed manager must stop receiving its callbacks.
+    void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdFailedToLoad -= RewardFailed;
+        RewardBasedVideoAd.Instance.OnAdClosed -= OnRewardedFail;
+        RewardBasedVideoAd.Instance.OnAdLeavingApplication -= OnRewardedFail;
+        RewardBasedVideoAd.Instance.OnAdRewarded -= OnRewarded;
+        RewardBasedVideoAd.Instance.OnAdLoaded -= OnRewardLoaded;
+    }
 
     // Update is called once per frame
     public void Update () {

@@ -86,6 +86,7 @@ public class CarController : MonoBehaviour {
 	private float DriftTimer;
 	private float respawnTimer;
 	private Animator uiRespawn;
+	private bool jumpKey;
 
 	public MeshRenderer BodyMesh;
 	private CarCustomizator customizator;
@@ -150,6 +151,13 @@ public class CarController : MonoBehaviour {
 	public void ClearMovement () {
 		rig.velocity = Vector3.zero;
 		rig.angularVelocity = Vector3.zero;
+	}
+
+	// The jump key is caught each frame and used at the next physics step.
+	private void Update () {
+		if (Control && Input.GetKeyDown (KeyCode.LeftShift)) {
+			jumpKey = true;
+		}
 	}
 
 	private void FixedUpdate () {
@@ -221,7 +229,7 @@ public class CarController : MonoBehaviour {
 			if (camShader) {
 				camShader.EffectGrayscale = Mathf.Lerp(camShader.EffectGrayscale, 1, Time.fixedDeltaTime * 4);
 			}
-			if (respawnTimer == 0) {
+			if (respawnTimer == 0 && uiRespawn) {
 				uiRespawn.SetTrigger("show");
 			}
 			respawnTimer += Time.fixedDeltaTime;
@@ -231,12 +239,12 @@ public class CarController : MonoBehaviour {
 				transform.position = startPos;
 				transform.rotation = startRot;
 
-				ButtonRestart.Unpress();
+				if (ButtonRestart) ButtonRestart.Unpress();
 
 				FirebaseAnalytics.LogEvent("respawn");
 			}
 		} else {
-			if (respawnTimer > 0) {
+			if (respawnTimer > 0 && uiRespawn) {
 				uiRespawn.SetTrigger("hide");
 			}
 			respawnTimer = 0;
@@ -251,13 +259,14 @@ public class CarController : MonoBehaviour {
 		}
 		// Jump needs a grounded steering or drive wheel; it is one impulse along the car's local
 		// up.
-		if (Input.GetKeyDown (KeyCode.LeftShift) || buttonJump) {
+		if (jumpKey || buttonJump) {
 			if (inGround) {
-				ButtonJump.Unpress();
+				if (ButtonJump) ButtonJump.Unpress();
 				rig.AddForce(transform.TransformDirection(Vector3.up * JumpForce), ForceMode.Impulse);
 				SoundController.main.Play("hit_drum1");
 			}
 		}
+		jumpKey = false;
 
 		if (BodyMesh) {
 			if (brake > 0 || acc < 0) {

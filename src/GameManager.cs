@@ -603,7 +603,7 @@ public class GameManager : MonoBehaviour
                     client.DownloadStringAsync(new Uri("http://counters.galbevo.example/get.php?game=1"));
                     client.DownloadStringCompleted += (sender, e) =>
                     {
-                        if (e.Result != null) online_count = e.Result;
+                        if (e.Error == null && e.Result != null) online_count = e.Result;
                     };
                 }
             }
@@ -764,6 +764,7 @@ public class GameManager : MonoBehaviour
     {
         SoundsUI.main.PlayClick();
         Win.WindowHide("window_energyadd");
+        message_is_show = false;
     }
     public void RaceMiniMenuToggle()
     {
@@ -929,6 +930,7 @@ public class GameManager : MonoBehaviour
         Experience += apply_exp;
         Gems += apply_gems;
         Energy += apply_energy;
+        apply_money = apply_exp = apply_gems = apply_energy = 0;
 
         LoadScene(0);
 
@@ -1076,6 +1078,7 @@ public class GameManager : MonoBehaviour
     public void LevelUpClose()
     {
         Win.WindowHide("window_levelup");
+        message_is_show = false;
     }
     /// <summary>
     /// Only marks the window as pending. FixedUpdate opens it once no other message is showing.
@@ -1090,6 +1093,7 @@ public class GameManager : MonoBehaviour
     public void ThanksAdClose()
     {
         Win.WindowHide("window_thanksad");
+        message_is_show = false;
     }
     public void OnCarFly()
     {

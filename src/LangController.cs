@@ -37,7 +37,7 @@ public class LangController : MonoBehaviour {
             Debug.Log(txt);
             // Splitting on each newline character turns CRLF into empty entries; the length check
             // below skips them.
-            string[] lines = txt.text.Split(System.Environment.NewLine.ToCharArray());
+            string[] lines = txt.text.Split(new char[] { '\r', '\n' });
 
             pairs.Clear();
 

@@ -175,19 +175,19 @@ public class MapsController : MonoBehaviour {
             PlayerPrefs.SetInt("level_" + current_id + "_stars", stars);
             PlayerPrefs.SetString("level_" + current_id + "_sub", subtitle);
             PlayerPrefs.SetFloat("level_" + current_id + "_val", value);
-
-            // completed_level only rises, and only when the run also beat the stored best.
-            if (completed)
-            {
-                int compled_level = PlayerPrefs.GetInt("completed_level", 0);
-                if (current_id > compled_level)
-                {
-                    PlayerPrefs.SetInt("completed_level", current_id);
-                }
-            }
-
-            PlayerPrefs.Save();
         }
+
+        // completed_level only rises, whether or not the run beat the stored best.
+        if (completed)
+        {
+            int compled_level = PlayerPrefs.GetInt("completed_level", 0);
+            if (current_id > compled_level)
+            {
+                PlayerPrefs.SetInt("completed_level", current_id);
+            }
+        }
+
+        PlayerPrefs.Save();
 
         LoadMaps();
     }

@@ -10,7 +10,7 @@ using System.Net;
 /// </summary>
 public class NetController : MonoBehaviour, RealTimeMultiplayerListener
 {
-    public NetController main = null;
+    public static NetController main = null;
 
     bool is_auth = false;
     bool in_game = false;

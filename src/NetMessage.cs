@@ -62,10 +62,10 @@ public class NetMessage
         data.AddRange(BitConverter.GetBytes((int)(data_tag.Length)));
         data.AddRange(data_tag);
 
-        data.AddRange(BitConverter.GetBytes((int)(vals.Count)));
+        data.AddRange(BitConverter.GetBytes((int)(vals.FindAll(v => v is int || v is float || v is long || v is string || v is byte[]).Count)));
 
-        // Only int, float, long, string and byte[] are written, but the count covers every entry.
-        // A literal like 1.5 is a double, so it must be cast to float before Add.
+        // Only int, float, long, string and byte[] are written and counted. A literal like 1.5 is
+        // a double, so it must be cast to float before Add.
         foreach(var val in vals)
         {
             var type = val.GetType();

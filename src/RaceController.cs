@@ -462,7 +462,7 @@ public class RaceController : MonoBehaviour
             
             zer(time_minutes.ToString()) + ":" + 
             zer(time_seconds.ToString()) + "." + 
-            time_millis.ToString();
+            time_millis.ToString("000");
 
         return ret;
     }

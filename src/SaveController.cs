@@ -46,6 +46,7 @@ public class SaveController : MonoBehaviour
             keys[name] = val.ToString();
         } else
         {
+            keys.Add(name, val.ToString());
         }
     }
 }

@@ -122,7 +122,6 @@ public class TuningController : MonoBehaviour
     public void OpenTuning()
     {
         SoundsUI.main.PlayCardown();
-        SelectTab(0);
         GameManager.main.WindowOpen("window_tuning");
         Win.WindowHide("ui_open_car_selector");
         Win.WindowHide("ui_buttons_main");
@@ -136,6 +135,7 @@ public class TuningController : MonoBehaviour
             GemsCosts[i] = 0;
             EnergyCosts[i] = 0;
         }
+        SelectTab(0);
         GameManager.main.LogEvent("event_tuning_open");
     }
 

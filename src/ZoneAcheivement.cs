@@ -25,10 +25,10 @@ public class ZoneAcheivement : MonoBehaviour
             {
                 Debug.Log("Activate zone acheovement: " + Caption + "/" + Acheivement);
                 GooglePlayGames.PlayGamesPlatform.Instance.UnlockAchievement(Acheivement, null);
+                // Set only when signed in, so this zone still unlocks the achievement after a
+                // later sign-in.
+                maked = true;
             }
-            // This is set even when the player is not signed in, so this zone will not unlock the
-            // achievement after a later sign-in.
-            maked = true;
         }
     }
 }

@@ -63,6 +63,7 @@ public class GarageTests : GameTest
         Assert.True(Shown("window_tuning"));
         Assert.Equal("ui_tuning_buy is off", Do("click ui_tuning_buy"));
         Assert.Equal(7, Items.childCount);
+        Assert.Equal(Color.white, Items.GetChild(0).GetComponent<Image>().color);
         Do("click ui_tuning_right");
         Host.Frames(1);
         Assert.Equal(3, Items.childCount);
@@ -133,5 +134,9 @@ public class GarageTests : GameTest
         Assert.False(TuningController.main.ButtonBuyObject.interactable);
         Do("click ui_tuning_container 1");
         Assert.True(TuningController.main.ButtonBuyObject.interactable);
+        Do("TuningController.CloseTuning");
+        Do("click ui_button_tuning");
+        Assert.Equal(("-", "-"), (Text("ui_tuning_cost_gems_value"), Text("ui_tuning_cost_energy_value")));
+        Assert.False(TuningController.main.ButtonBuyObject.interactable);
     }
 }

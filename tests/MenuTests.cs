@@ -72,6 +72,15 @@ public class MenuTests : GameTest
         Assert.True(Shown("window_energyadd"));
         Assert.Equal("16", Text("ui_count_energyadd"));
         Assert.True((DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("energy_timer"))).TotalMinutes < 1);
+        // Each closed window lets the next one open.
+        Do("GameManager.EnergyAddClose");
+        for (int i = 0; i < 2; i++)
+        {
+            Do("ShopController.BuyEnergyFromAd");
+            Host.Frames(2);
+            Assert.True(Shown("window_thanksad"));
+            Do("GameManager.ThanksAdClose");
+        }
 
         Saved(("energy", -3));
         Start();

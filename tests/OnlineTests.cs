@@ -31,13 +31,14 @@ public class OnlineTests : GameTest
         using var server = new CountersServer(CountersPort);
         Saved(("level", 1));
         Start(1);
-        for (int i = 0; i < 600 && Text("ui_online_counter") == string.Empty; i++) { Host.Frames(1); Thread.Sleep(2); }
+        // Answers arrive in real time, and a new count shows at the update after it arrives.
+        for (var until = System.DateTime.Now.AddSeconds(10); System.DateTime.Now < until && Text("ui_online_counter") == string.Empty;) { Host.Frames(1); Thread.Sleep(2); }
         Assert.Equal("1 <size=20>ONLINE</size>", Text("ui_online_counter"));
         Assert.Equal(1f, GameObject.Find("ui_online_panel").GetComponent<CanvasGroup>().alpha);
     }
 
     [Fact]
-    public void SignedOutPlayersAreNotCountedAndAMissingServerIsOnlyLogged()
+    public void SignedOutPlayersAreNotCountedAndAMissingServerLeavesTheCounterHidden()
     {
         using (var server = new CountersServer(CountersPort))
         {
@@ -54,7 +55,7 @@ public class OnlineTests : GameTest
         Start(60);
         Thread.Sleep(800);
         Host.Frames(260);
-        Assert.Contains(Debug.History, line => line.StartsWith("Exception: WebException"));
+        Assert.DoesNotContain(Debug.History, line => line.StartsWith("Exception"));
         Assert.Equal(0f, GameObject.Find("ui_online_panel").GetComponent<CanvasGroup>().alpha);
         Assert.True(Shown("window_menu"));
     }

@@ -109,13 +109,13 @@ public class RaceTests : GameTest
         foreach (var w in Car.AllWheels) w.isGrounded = false;
         Host.Frames(1);
         Do("key LeftShift down");
-        Host.Frames(1);
+        Host.Frames(2);
         Assert.Equal(0f, Car.GetComponent<Rigidbody>().velocity.y);
         Do("key LeftShift up");
         foreach (var w in Car.AllWheels) w.isGrounded = true;
         Host.Frames(1);
         Do("key LeftShift down");
-        Host.Frames(1);
+        Host.Frames(2);
         Assert.True(Car.GetComponent<Rigidbody>().velocity.y > 1f);
         Do("key LeftShift up");
 
@@ -128,6 +128,31 @@ public class RaceTests : GameTest
         Host.Frames(15);
         Assert.True(Vector3.Distance(Car.transform.position, start) < 9.5f);
         Assert.Equal(Vector3.zero, Car.GetComponent<Rigidbody>().velocity);
+        Do("key F up");
+
+        // In slow motion (F2) a key pressed between physics steps still jumps, with no jump pedal.
+        Car.ButtonJump = null;
+        Do("key F2 down"); Host.Frames(1); Do("key F2 up");
+        for (int i = 0; i < 5; i++)
+        {
+            Car.ClearMovement();
+            Do("key LeftShift down"); Host.Frames(1); Do("key LeftShift up");
+            Host.Frames(5);
+            Assert.True(Car.GetComponent<Rigidbody>().velocity.y > 1f);
+        }
+
+        // A race without the respawn panel still respawns.
+        Do("GameManager.LeaveRace");
+        Host.Frames(3);
+        GameObject.Find("ui_respawn").SetActive(false);
+        Do("GameManager.PlayOffline");
+        Host.Frames(1);
+        Do("click ui_maps_container 0");
+        Host.Frames(260);
+        Car.transform.position = new Vector3(300, 0, 300);
+        Do("key F down");
+        Host.Frames(115);
+        Assert.True(Vector3.Distance(Car.transform.position, GameObject.Find("car_start").transform.position) < 9.5f);
     }
 
     [Fact]
@@ -147,7 +172,8 @@ public class RaceTests : GameTest
         Drive(1, 2, 0);
 
         Assert.True(Shown("window_finish"));
-        Assert.EndsWith(" / 02:20.0", Text("ui_finish_place"));
+        Assert.EndsWith(" / 02:20.000", Text("ui_finish_place"));
+        Assert.Equal("01:01.050", RaceController.main.s3(61.05f));
         Assert.True(Star(1) && Star(2) && Star(3));
         Assert.Equal(("2100", "1"), (Text("ui_finish_money"), Text("ui_finish_energy")));
         Assert.Equal(3, PlayerPrefs.GetInt("level_1_stars"));
@@ -199,6 +225,10 @@ public class RaceTests : GameTest
         Assert.Equal(1000 + 2100 + 2000, PlayerPrefs.GetInt("money"));
         Assert.Equal((2, 0), (PlayerPrefs.GetInt("level"), PlayerPrefs.GetInt("exp")));
         Assert.Equal(20 - 1 + 1 + 4, PlayerPrefs.GetInt("energy"));
+        Do("GameManager.LevelUpClose");
+        Do("ShopController.BuyEnergyFromAd");
+        Host.Frames(2);
+        Assert.True(Shown("window_thanksad"));
     }
 
     [Fact]
@@ -281,5 +311,9 @@ public class RaceTests : GameTest
         maps.MapComplete(false, 1, "00:50.0", 50f);
         Assert.Equal(("00:50.0", 1), (PlayerPrefs.GetString("level_1_sub"), PlayerPrefs.GetInt("level_1_stars")));
         Assert.Equal(1, PlayerPrefs.GetInt("completed_level"));
+        maps.current_id = 2;
+        maps.MapComplete(false, -1, "00:50.0", 50f);
+        maps.MapComplete(true, -1, "01:00.0", 60f);
+        Assert.Equal(2, PlayerPrefs.GetInt("completed_level"));
     }
 }
