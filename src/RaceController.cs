@@ -205,7 +205,7 @@ public class RaceController : MonoBehaviour
                     BestLap = Mathf.Min(LapTime, BestLap);
                 }
                 
-                uiLapLabel.text = LangController.main.Get("game_lap", "Lap") + " " + Lap + "/" + Laps + System.Environment.NewLine + "<size=10>" + LangController.main.Get("game_lap", "Lap") + ": " + s3(LapTime) + " / " + LangController.main.Get("game_best_time", "Best") + ": " + s3(BestLap) + "</size>";
+                uiLapLabel.text = LangController.main.Get("game_lap", "Lap") + " " + Lap + "/" + Laps + System.Environment.NewLine + "<size=10>" + LangController.main.Get("game_lap", "Lap") + ": " + FormatTime(LapTime) + " / " + LangController.main.Get("game_best_time", "Best") + ": " + FormatTime(BestLap) + "</size>";
             }
             else
             {
@@ -259,7 +259,7 @@ public class RaceController : MonoBehaviour
             }
             else
             {
-                uiMiniPos.text = s3(TargetTime);
+                uiMiniPos.text = FormatTime(TargetTime);
             }
         }
 
@@ -268,7 +268,7 @@ public class RaceController : MonoBehaviour
 
     public void OnRaceEnd(int pos, float timer)
     {
-        string timer_str = s3(timer);
+        string timer_str = FormatTime(timer);
 
         int target = 0;
         float targetm = TargetTime / 60f;
@@ -293,7 +293,7 @@ public class RaceController : MonoBehaviour
                 target = 3;
             }
             
-            timer_str = s3(timer) + " / " + s3(TargetTime);
+            timer_str = FormatTime(timer) + " / " + FormatTime(TargetTime);
         }
 
         if(GameManager.main != null)
@@ -331,7 +331,6 @@ public class RaceController : MonoBehaviour
 
     public void FixedUpdate()
     {
-        float dist_lt = Vector3.Distance(Triggers[LastTrigger].transform.position, Triggers[Trigger].transform.position);
         float dist_tc = Vector3.Distance(CarController.main.transform.position, Triggers[Trigger].transform.position);
         float tc_frac = 1f - (dist_tc / 1000f);
 
@@ -364,10 +363,10 @@ public class RaceController : MonoBehaviour
 
             if(col == string.Empty)
             {
-                uiLapPosText.text = "<size=7>" + s3(RaceTime) + "</size>" + System.Environment.NewLine;
+                uiLapPosText.text = "<size=7>" + FormatTime(RaceTime) + "</size>" + System.Environment.NewLine;
             } else
             {
-                uiLapPosText.text = "<size=7><color=" + col + ">" + s3(RaceTime) + "</color></size>" + System.Environment.NewLine;
+                uiLapPosText.text = "<size=7><color=" + col + ">" + FormatTime(RaceTime) + "</color></size>" + System.Environment.NewLine;
             }
 
             
@@ -377,13 +376,13 @@ public class RaceController : MonoBehaviour
 
         if(MovementPathUpdate <= 0f)
         {
-            PathPoint pp;
-            pp.position = CarController.main.transform.position;
-            pp.rotation = CarController.main.transform.rotation;
-            pp.enginePitch = CarController.main.EngineSound.pitch;
-            pp.score = PositionScore;
-            pp.velocity = CarController.main.Velocity;
-            MovementPath.Add(pp);
+            PathPoint point;
+            point.position = CarController.main.transform.position;
+            point.rotation = CarController.main.transform.rotation;
+            point.enginePitch = CarController.main.EngineSound.pitch;
+            point.score = PositionScore;
+            point.velocity = CarController.main.Velocity;
+            MovementPath.Add(point);
             MovementPathUpdate += PathPeriod;
         }
 
@@ -438,21 +437,21 @@ public class RaceController : MonoBehaviour
         } 
     }
 
-    public float r3(float inp)
+    public float Round3(float value)
     {
-        return Mathf.Round(inp * 1000) / 1000;
+        return Mathf.Round(value * 1000) / 1000;
     }
 
-    public string zer(string z)
+    public string PadZero(string text)
     {
-        if (z.Length == 2) return z;
+        if (text.Length == 2) return text;
 
-        return "0" + z;
+        return "0" + text;
     }
 
-    public string s3(float tim)
+    public string FormatTime(float time)
     {
-        float rounded = r3(tim);
+        float rounded = Round3(time);
 
         int time_minutes = Mathf.FloorToInt(rounded) / 60;
         int time_seconds = Mathf.FloorToInt(rounded) - (time_minutes * 60);
@@ -460,8 +459,8 @@ public class RaceController : MonoBehaviour
 
         string ret =
             
-            zer(time_minutes.ToString()) + ":" + 
-            zer(time_seconds.ToString()) + "." + 
+            PadZero(time_minutes.ToString()) + ":" + 
+            PadZero(time_seconds.ToString()) + "." + 
             time_millis.ToString("000");
 
         return ret;
@@ -500,24 +499,24 @@ public class RaceController : MonoBehaviour
 
         GameObject RobotPrefab = Resources.Load<GameObject>("objects/RecCar");
 
-        List<int> p = new List<int>();
+        List<int> picked = new List<int>();
 
-        int ccc = 3;
-        if(ccc > paths.Length) ccc = paths.Length;
+        int botCount = 3;
+        if(botCount > paths.Length) botCount = paths.Length;
 
         int i = 0;
 
-        while (i < ccc)
+        while (i < botCount)
         {
             int r = Random.Range(0, paths.Length);
-            if (!p.Contains(r))
+            if (!picked.Contains(r))
             {
-                p.Add(r);
+                picked.Add(r);
                 i++;
             }
         }
 
-        foreach (var n in p.Take(ccc))
+        foreach (var n in picked.Take(botCount))
         {
             GameObject r = Instantiate(RobotPrefab);
             RecordCar script = r.GetComponent<RecordCar>();
@@ -526,9 +525,9 @@ public class RaceController : MonoBehaviour
             Bots.Add(script);
         }
 
-        if(ccc > 0)
+        if(botCount > 0)
         {
-            Players = ccc + 1;
+            Players = botCount + 1;
             Position = Random.Range(1, Players + 1);
         }
     }

@@ -103,7 +103,6 @@ public class TuningController : MonoBehaviour
 
     void Start()
     {
-        colors = null;
         // Colour indices stored in TabSelected point into this array, so its order must stay the
         // same until the purchase.
         colors = Resources.LoadAll<ColorObject>("colors_shop");
@@ -211,10 +210,10 @@ public class TuningController : MonoBehaviour
 
             Transform t = Instantiate(ColorItem, Container).transform;
             Button button = t.GetComponent<Button>();
-            Image btn = t.GetComponent<Image>();
+            Image image = t.GetComponent<Image>();
 
-            ColorItems.Add(btn);
-            btn.color = NotActiveTab;
+            ColorItems.Add(image);
+            image.color = NotActiveTab;
 
             // Copied so the lambda keeps this iteration's index instead of the shared loop
             // variable's final value.
@@ -224,7 +223,7 @@ public class TuningController : MonoBehaviour
 
             if (i == selected)
             {
-                btn.color = SelectedItem;
+                image.color = SelectedItem;
             }
 
             t.Find("color_panel").GetComponent<Image>().color = color.color;
@@ -285,33 +284,33 @@ public class TuningController : MonoBehaviour
         for (int i = 0; i <= 5; i++)
         {
             Transform t = Instantiate(CustomItem, Container).transform;
-            Image btn = t.GetComponent<Image>();
+            Image image = t.GetComponent<Image>();
             Button button = t.GetComponent<Button>();
 
-            CustomItems.Add(btn);
-            btn.color = NotActiveTab;
+            CustomItems.Add(image);
+            image.color = NotActiveTab;
 
             if (i == selected)
             {
-                btn.color = SelectedItem;
+                image.color = SelectedItem;
             }
 
-            int r = i;
+            int pos = i;
 
             // Read once while building the list. The click keeps this value until UpdateLists
             // rebuilds the list after a purchase.
             bool open = PlayerPrefs.GetInt(GarageController.main.CarName + "_spoiler_" + i, 0) == 1;
 
-            button.onClick.AddListener(() => { ApplyCustom("spoiler", r, open); });
+            button.onClick.AddListener(() => { ApplyCustom("spoiler", pos, open); });
             Text title = t.Find("title").GetComponent<Text>();
 
-            if (r == 0)
+            if (pos == 0)
             {
                 title.text = "X";
             }
             else
             {
-                title.text = "SP-" + r;
+                title.text = "SP-" + pos;
             }
 
 
@@ -357,31 +356,31 @@ public class TuningController : MonoBehaviour
         for (int i = 0; i <= 5; i++)
         {
             Transform t = Instantiate(CustomItem, Container).transform;
-            Image btn = t.GetComponent<Image>();
+            Image image = t.GetComponent<Image>();
             Button button = t.GetComponent<Button>();
 
-            CustomItems.Add(btn);
-            btn.color = NotActiveTab;
+            CustomItems.Add(image);
+            image.color = NotActiveTab;
 
             if (i == selected)
             {
-                btn.color = SelectedItem;
+                image.color = SelectedItem;
             }
 
-            int r = i;
+            int pos = i;
             bool open = PlayerPrefs.GetInt(GarageController.main.CarName + "_exhaust_" + i, 0) == 1;
-            button.onClick.AddListener(() => { ApplyCustom("exhaust", r, open); });
+            button.onClick.AddListener(() => { ApplyCustom("exhaust", pos, open); });
 
 
             Text title = t.Find("title").GetComponent<Text>();
 
-            if (r == 0)
+            if (pos == 0)
             {
                 title.text = "X";
             }
             else
             {
-                title.text = "EH-" + r;
+                title.text = "EH-" + pos;
             }
 
             Transform prices = t.Find("prices");
@@ -415,7 +414,7 @@ public class TuningController : MonoBehaviour
     /// unowned part costs gems and energy equal to id, so id 3 costs 3 of each. An owned part costs
     /// 0.
     /// </summary>
-    public void ApplyCustom(string tag, int id, bool byed)
+    public void ApplyCustom(string tag, int id, bool bought)
     {
         
         TabSelected[Tab] = id;
@@ -425,7 +424,7 @@ public class TuningController : MonoBehaviour
         EnergyCosts[Tab] = id;
 
 
-        if (byed)
+        if (bought)
         {
             
             MoneyCosts[Tab] = 0;
@@ -450,27 +449,27 @@ public class TuningController : MonoBehaviour
 
         SoundsUI.main.PlayClick();
 
-        CarCustomizator CarCustomizator = CarController.main.gameObject.GetComponent<CarCustomizator>();
+        CarCustomizator customizator = CarController.main.gameObject.GetComponent<CarCustomizator>();
 
         if (tag == "spoiler")
         {
-            CarCustomizator.SpoilerID = id;
-            CarCustomizator.UpdateCar();
+            customizator.SpoilerID = id;
+            customizator.UpdateCar();
         }
 
 
         if (tag == "exhaust")
         {
-            CarCustomizator.TubeID = id;
-            CarCustomizator.UpdateCar();
+            customizator.TubeID = id;
+            customizator.UpdateCar();
 
         }
 
 
         if (tag == "wheel")
         {
-            CarCustomizator.WheelID = id;
-            CarCustomizator.UpdateCar();
+            customizator.WheelID = id;
+            customizator.UpdateCar();
 
         }
 
@@ -510,8 +509,8 @@ public class TuningController : MonoBehaviour
 
 
 
-        CarCustomizator CarCustomizator = FindObjectOfType<CarController>().gameObject.GetComponent<CarCustomizator>();
-        CarCustomizator.ApplyColor(color);
+        CarCustomizator customizator = FindObjectOfType<CarController>().gameObject.GetComponent<CarCustomizator>();
+        customizator.ApplyColor(color);
 
         // Only an owned colour is saved to the garage. Otherwise it stays a preview on the car.
         if (open)

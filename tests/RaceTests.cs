@@ -173,7 +173,7 @@ public class RaceTests : GameTest
 
         Assert.True(Shown("window_finish"));
         Assert.EndsWith(" / 02:20.000", Text("ui_finish_place"));
-        Assert.Equal("01:01.050", RaceController.main.s3(61.05f));
+        Assert.Equal("01:01.050", RaceController.main.FormatTime(61.05f));
         Assert.True(Star(1) && Star(2) && Star(3));
         Assert.Equal(("2100", "1"), (Text("ui_finish_money"), Text("ui_finish_energy")));
         Assert.Equal(3, PlayerPrefs.GetInt("level_1_stars"));
