@@ -27,19 +27,19 @@ public class CarSpeedZoneTool : MonoBehaviour
             {
                 Debug.Log("Use Speed Zone: " + ZoneType);
 
-                CarController cc = t.GetComponent<CarController>();
-                if (cc)
+                CarController car = t.GetComponent<CarController>();
+                if (car)
                 {
                     if (ZoneType == SpeedZoneType.Boost)
                     {
                         img.EffectSpeed = 1;
-                        cc.SpeedZone(50, 1f);
+                        car.SpeedZone(50, 1f);
                     }
 
                     if (ZoneType == SpeedZoneType.Stop)
                     {
                         img.EffectStopper = 1;
-                        cc.SpeedZone(0, 0.05f);
+                        car.SpeedZone(0, 0.05f);
                     }
                 }
             }

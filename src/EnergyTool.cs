@@ -49,7 +49,7 @@ public class EnergyTool : MonoBehaviour
 
             Check();
 
-            if((int)GameManager.main.menuMode == 0 && gameTime > targetRate && !rateShowed && !GameManager.main.inGame && GameManager.main.isAuth)
+            if(GameManager.main.menuMode == MenuState.Main && gameTime > targetRate && !rateShowed && !GameManager.main.inGame && GameManager.main.isAuth)
                 ShowRate();
         }
 
@@ -82,7 +82,7 @@ public class EnergyTool : MonoBehaviour
                 // now, so the leftover 5 minutes do not carry over.
                 if (timeDiff > periodSizeSeconds) //Если прошло больше времени
                 {
-                    MakePeriods((int)(timeDiff / periodSizeSeconds), (float)periodSizeSeconds);
+                    MakePeriods((int)(timeDiff / periodSizeSeconds), periodSizeSeconds);
                     SaveCheck();
                 }
             }

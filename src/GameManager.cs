@@ -332,7 +332,7 @@ public class GameManager : MonoBehaviour
         Win.FillText("ui_mini_energy", Energy.ToString());
         // The bar is the share of this level's target experience. For example, 150 of 300 fills
         // half.
-        uiLevelExp.fillAmount = (Experience * 1f) / (SettingsController.main.GetLevelTargetExp(Level) * 1f);
+        uiLevelExp.fillAmount = (float)Experience / SettingsController.main.GetLevelTargetExp(Level);
 
         // The energy a race costs equals the current level.
         RequireEnergyStart.text = "-" + Level;
@@ -454,7 +454,7 @@ public class GameManager : MonoBehaviour
         // 0 makes the periodic counter update fall back to the default camera position.
         CameraPositionId = 0;
         Button ButtonPlay = GameObject.Find("ui_button_play").GetComponent<Button>();
-        Text usname = GameObject.Find("ui_player_username").GetComponent<Text>();
+        Text username = GameObject.Find("ui_player_username").GetComponent<Text>();
         Image avatar = GameObject.Find("ui_player_avatar").GetComponent<Image>();
         Win.HideAll();
         Win.WindowShow("window_menu");
@@ -473,7 +473,7 @@ public class GameManager : MonoBehaviour
                     Debug.Log("AUTH TRUE");
                     isAuth = true;
                     Username = Social.localUser.userName;
-                    usname.text = Social.localUser.userName.ToUpper();
+                    username.text = Social.localUser.userName.ToUpper();
                     try
                     {
                         // Building the avatar can throw when no profile image is available. The
@@ -521,8 +521,8 @@ public class GameManager : MonoBehaviour
         Win.WindowHide("window_login");
         Win.WindowShow("window_menu");
         CameraPositionId = CameraDefaultPosition;
-        Text usname = GameObject.Find("ui_player_username").GetComponent<Text>();
-        usname.text = "PLAYER";
+        Text username = GameObject.Find("ui_player_username").GetComponent<Text>();
+        username.text = "PLAYER";
     }
 
     public void RateOpen()
@@ -574,22 +574,22 @@ public class GameManager : MonoBehaviour
     {
         // Counters are updated only for signed-in players.
         if (!isAuth) { return; }
-        CanvasGroup onCan = GameObject.Find("ui_online_panel").GetComponent<CanvasGroup>();
+        CanvasGroup onlinePanel = GameObject.Find("ui_online_panel").GetComponent<CanvasGroup>();
         GameObject obj = GameObject.Find("ui_online_counter");
 
         if (obj)
         {
-            Text onText = obj.GetComponent<Text>();
+            Text onlineText = obj.GetComponent<Text>();
             // The label shows the value fetched on an earlier call. A new value from this call
             // appears on the next update, about 5 seconds later.
             if (online_count.Trim() != string.Empty && online_count != "0")
             {
-                onText.text = online_count + " <size=20>ONLINE</size>";
-                onCan.alpha = 1f;
+                onlineText.text = online_count + " <size=20>ONLINE</size>";
+                onlinePanel.alpha = 1f;
             }
             else
             {
-                onCan.alpha = 0f;
+                onlinePanel.alpha = 0f;
             }
             try
             {
@@ -609,7 +609,7 @@ public class GameManager : MonoBehaviour
             }
             catch(Exception e)
             {
-                onText.text = "...";
+                onlineText.text = "...";
             }
         }
     }
@@ -1101,8 +1101,7 @@ public class GameManager : MonoBehaviour
         int shown = PlayerPrefs.GetInt("hint_air", 0);
         if (shown == 0)
         {
-            string hint_text = "Try rotate device, \nfor control your car in fly";
-            HintShow(LangController.main.Get("hit_rotate", hint_text));
+            HintShow(LangController.main.Get("hit_rotate", "Try rotate device, \nfor control your car in fly"));
             PlayerPrefs.SetInt("hint_air", 1);
         }
     }

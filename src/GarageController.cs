@@ -82,11 +82,9 @@ public class GarageController : MonoBehaviour {
     
     private void LoadShop()
     {
-        var tempCars = Resources.LoadAll<CarObject>(CarShop);
-        carObjects.AddRange(tempCars);
+        carObjects.AddRange(Resources.LoadAll<CarObject>(CarShop));
 
-        var tempColors = Resources.LoadAll<ColorObject>("colors_shop");
-        colorObjects.AddRange(tempColors);
+        colorObjects.AddRange(Resources.LoadAll<ColorObject>("colors_shop"));
     }
 
     void OnSceneLoaded(Scene scene, LoadSceneMode mode)
@@ -153,8 +151,8 @@ public class GarageController : MonoBehaviour {
         // Sale price is truncated toward zero. For example, a 25% sale on 999 gives 999 * 0.75 =
         // 749.25, shown as 749. ApplyCar and BuyCar use the same formula, so change all three
         // together.
-        int Cost = (int)(carObject.MoneyCost * (1f - (SaleValue / 100f))); ;
-        int GemCost = (int)(carObject.GemCost * (1f - (SaleValue / 100f))); ;
+        int Cost = (int)(carObject.MoneyCost * (1f - (SaleValue / 100f)));
+        int GemCost = (int)(carObject.GemCost * (1f - (SaleValue / 100f)));
 
         SelectedColor = PlayerPrefs.GetString("color_" + carObject.Name + "_selected", string.Empty);
 
@@ -185,7 +183,7 @@ public class GarageController : MonoBehaviour {
 
             if (SelectedColor != string.Empty)
             {
-                ColorObject colorObject = colorObjects.Find(cols => cols.name == SelectedColor);
+                ColorObject colorObject = colorObjects.Find(color => color.name == SelectedColor);
                 if (colorObject != null)
                 {
                     carCustomizator.ApplyColor(colorObject);
@@ -300,8 +298,6 @@ public class GarageController : MonoBehaviour {
         UseButton.SetActive(true);
 
         var carBuyPrefsName = carObject.Name + "_buy";
-
-        bool carIsBuyed = PlayerPrefs.GetInt(carBuyPrefsName, 0) == 1;
 
         // Marks the car as owned and unlocks its stock body colour, so a reopened garage shows Use
         // instead of Buy.

@@ -29,15 +29,13 @@ public class LearningController : MonoBehaviour {
 
 	public bool isLearnShow(string tag){
 		// 0 or no key means the hint is still shown. 1 means it has been seen.
-		bool result = PlayerPrefs.GetInt ("learn_" + tag, 0) == 0;
-		return result;
+		return PlayerPrefs.GetInt ("learn_" + tag, 0) == 0;
 	}
 
 	public void LearnHide(string tag){
 		
 		// Writes only the first time, then removes the hint.
-		bool t = PlayerPrefs.GetInt ("learn_" + tag, 0) == 0;
-		if (t) {
+		if (PlayerPrefs.GetInt ("learn_" + tag, 0) == 0) {
 			PlayerPrefs.SetInt ("learn_" + tag, 1);
 			PlayerPrefs.Save ();
 		}

@@ -50,17 +50,17 @@ public class MapsController : MonoBehaviour {
     private void SpawnMenuItem(int id, string title, string subtitle, int stars, bool locked, int call_map)
     {
         GameObject g = Instantiate(MapItem, MapsContainer);
-        g.transform.localScale = new Vector3(1, 1, 1);
+        g.transform.localScale = Vector3.one;
 
         g.transform.Find("title").GetComponent<Text>().text = title;
         g.transform.Find("subtitle").GetComponent<Text>().text = subtitle;
         g.transform.Find("block").gameObject.SetActive(locked);
 
-        Transform starsRoot = g.transform.Find("stars").transform;
+        Transform starsRoot = g.transform.Find("stars");
         for (int i = 1; i <= stars; i++)
         {
             GameObject star = Instantiate(StarItem, starsRoot);
-            star.transform.localScale = new Vector3(1, 1, 1);
+            star.transform.localScale = Vector3.one;
         }
 
         var level_icon = g.transform.Find("icon");
@@ -106,7 +106,7 @@ public class MapsController : MonoBehaviour {
             GameObject track = Resources.Load<GameObject>("tracks/track" + current_id);
             if (track)
             {
-                GameObject o = Instantiate(track, place.transform);
+                Instantiate(track, place.transform);
                 RestartCar();
                 GameManager.main.SpendPoints(0, 0, GameManager.main.GetLevel, false);
             }
@@ -152,7 +152,7 @@ public class MapsController : MonoBehaviour {
     { 
         ClearMenu();
 
-        int compled_level = PlayerPrefs.GetInt("completed_level", 0);
+        int completed_level = PlayerPrefs.GetInt("completed_level", 0);
 
         for (int i = 1, l = MapCount; i <= l; i++)
         {
@@ -161,7 +161,7 @@ public class MapsController : MonoBehaviour {
             string lvlCaption = "Track " + i;
 			// Track i is unlocked when i <= completed_level + 1. For example, completed_level 2
 			// opens tracks 1–3.
-			SpawnMenuItem(i, lvlCaption, sub, stars, (i > compled_level + 1), i) ;
+			SpawnMenuItem(i, lvlCaption, sub, stars, (i > completed_level + 1), i) ;
         }
     }
 
@@ -180,8 +180,8 @@ public class MapsController : MonoBehaviour {
         // completed_level only rises, whether or not the run beat the stored best.
         if (completed)
         {
-            int compled_level = PlayerPrefs.GetInt("completed_level", 0);
-            if (current_id > compled_level)
+            int completed_level = PlayerPrefs.GetInt("completed_level", 0);
+            if (current_id > completed_level)
             {
                 PlayerPrefs.SetInt("completed_level", current_id);
             }

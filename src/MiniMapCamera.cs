@@ -20,6 +20,6 @@ public class MiniMapCamera : MonoBehaviour
 
         // Turns the minimap image by the car's heading plus 180 degrees, so the map rotates with
         // the car.
-        MiniMapImage.rectTransform.localRotation = Quaternion.AngleAxis(180 + car.transform.rotation.eulerAngles.y, new Vector3(0, 0, 1));
+        MiniMapImage.rectTransform.localRotation = Quaternion.AngleAxis(180 + car.transform.rotation.eulerAngles.y, Vector3.forward);
     }
 }

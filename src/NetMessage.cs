@@ -59,10 +59,10 @@ public class NetMessage
     {
         var data = new List<byte>();
         var data_tag = StringToByteArray(tag);
-        data.AddRange(BitConverter.GetBytes((int)(data_tag.Length)));
+        data.AddRange(BitConverter.GetBytes(data_tag.Length));
         data.AddRange(data_tag);
 
-        data.AddRange(BitConverter.GetBytes((int)(vals.FindAll(v => v is int || v is float || v is long || v is string || v is byte[]).Count)));
+        data.AddRange(BitConverter.GetBytes(vals.FindAll(v => v is int || v is float || v is long || v is string || v is byte[]).Count));
 
         // Only int, float, long, string and byte[] are written and counted. A literal like 1.5 is
         // a double, so it must be cast to float before Add.
@@ -74,41 +74,41 @@ public class NetMessage
             {
                 data.Add(0x1);
                 var d = BitConverter.GetBytes((int)val);
-                data.AddRange(BitConverter.GetBytes((int)(d.Length)));
+                data.AddRange(BitConverter.GetBytes(d.Length));
                 data.AddRange(d);
             }
             if (type == typeof(float))
             {
                 data.Add(0x2);
                 var d = BitConverter.GetBytes((float)val);
-                data.AddRange(BitConverter.GetBytes((int)(d.Length)));
+                data.AddRange(BitConverter.GetBytes(d.Length));
                 data.AddRange(d);
             }
             if (type == typeof(long))
             {
                 data.Add(0x3);
                 var d = BitConverter.GetBytes((long)val);
-                data.AddRange(BitConverter.GetBytes((int)(d.Length)));
+                data.AddRange(BitConverter.GetBytes(d.Length));
                 data.AddRange(d);
             }
             if (type == typeof(string))
             {
                 data.Add(0x4);
                 var d = Encoding.UTF8.GetBytes((string)val);
-                data.AddRange(BitConverter.GetBytes((int)(d.Length)));
+                data.AddRange(BitConverter.GetBytes(d.Length));
                 data.AddRange(d);
             }
             if (type == typeof(byte[]))
             {
                 data.Add(0x5);
                 var d = (byte[])val;
-                data.AddRange(BitConverter.GetBytes((int)(d.Length)));
+                data.AddRange(BitConverter.GetBytes(d.Length));
                 data.AddRange(d);
             }
         }
 
         List<byte> out_data = new List<byte>();
-        out_data.AddRange(BitConverter.GetBytes((int)(data.Count)));
+        out_data.AddRange(BitConverter.GetBytes(data.Count));
         out_data.AddRange(data.ToArray());
 
         return out_data.ToArray();

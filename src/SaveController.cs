@@ -33,8 +33,8 @@ public class SaveController : MonoBehaviour
     {
         if (keys.ContainsKey(name))
         {
-            float def2 = def;
-            if(float.TryParse(keys[name], out def2))return def2;
+            float value;
+            if(float.TryParse(keys[name], out value))return value;
         }
         return def;
     }

@@ -210,7 +210,7 @@ public class ShopController : MonoBehaviour, IStoreListener
         return PurchaseProcessingResult.Complete;
     }
 
-    public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
     {
         GameManager.main.MessageShow("window_purchase_failed");
         GameManager.main.LogEvent("event_shop_failed");
@@ -233,11 +233,11 @@ public class ShopController : MonoBehaviour, IStoreListener
 
         if (isInit())
         {
-            Product t = storeController.products.WithID(item_name);
-            if (t != null && t.availableToPurchase)
+            Product product = storeController.products.WithID(item_name);
+            if (product != null && product.availableToPurchase)
             {
                 GameManager.main.LogEvent("event_shop_begin_purchase");
-                storeController.InitiatePurchase(t);
+                storeController.InitiatePurchase(product);
             } else
             {
                 GameManager.main.MessageShow("window_purchase_failed");

@@ -24,29 +24,29 @@ public class SoundController : MonoBehaviour
     /// </summary>
     public void Play(string tag)
     {
-        bool get = false;
+        bool found = false;
         for (int i = 0; i < Sounds.Length; i++)
         {
-            AudioClip s = Sounds[i];
-            if (s.name == tag)
+            AudioClip clip = Sounds[i];
+            if (clip.name == tag)
             {
 
                 for (int j = 0; j < SoundsSource.Length; j++)
                 {
-                    AudioSource ss = SoundsSource[j];
-                    if (!ss.isPlaying)
+                    AudioSource source = SoundsSource[j];
+                    if (!source.isPlaying)
                     {
-                        ss.clip = s;
-                        ss.Play();
+                        source.clip = clip;
+                        source.Play();
                         break;
                     }
                 }
-                get = true;
+                found = true;
                 break;
             }
         }
         // Reports whether the name matched a clip, not whether it was actually played.
-        Debug.Log("Play sound: " + tag + " is " + get);
+        Debug.Log("Play sound: " + tag + " is " + found);
     }
 
 
